@@ -1,0 +1,68 @@
+using UnityEngine;
+public class CarRepository : MonoBehaviour {
+    public GameObject[] carTypes;
+    public int[] carProbabilities;
+    public GameObject[] backwardCarTypes;
+    static int[] carProbIndex;
+    static GameObject[] carTypesStatic;
+    static GameObject[] backwardCarTypesStatic;
+    static Quaternion backwardRotation = Quaternion.Euler(0,180,0);
+	/// <summary>
+	/// Copies the inspector arrays into statics so the static Create methods work. The last Awake
+	/// to run wins.
+	/// </summary>
+	void Awake () {
+        carProbIndex = new int[100];
+        carTypesStatic = carTypes;
+        backwardCarTypesStatic = backwardCarTypes;
+        CheckPvalues();
+        InitProbabilityIndex();
+    }
+    /// <summary>
+    /// Only logs errors. A bad configuration still carries on into InitProbabilityIndex.
+    /// </summary>
+    void CheckPvalues() { //check for errors
+        int sum = 0;
+        if (carProbabilities.Length != carTypes.Length) {
+            Debug.LogError("carProbabilities.Length != carType.Length" );
+        }
+        for (int i = 0; i < carProbabilities.Length; i++) {
+            sum += carProbabilities[i];
+        }
+        if (sum != 100) {
+            Debug.LogError("Sum of probabilities not equal 100. now:" + sum);
+        }
+    }
+    /// <summary>
+    /// Fills 100 slots, giving each car type about as many slots as its percentage. The first type
+    /// gets one extra slot because the comparison is strictly greater. For example, probabilities
+    /// {50,50} give slots 0..50 to type 0 and 51..99 to type 1.
+    /// </summary>
+    void InitProbabilityIndex() {
+        int tIndex = 0;
+        int offset = 0;
+        for (int i = 0; i < carProbIndex.Length; i++) {
+            carProbIndex[i] = tIndex;
+            if (i > offset + carProbabilities[tIndex]) {
+                offset += carProbabilities[tIndex];
+                tIndex++;
+            }
+        }
+    }
+    public static GameObject CreateCar() {
+        GameObject go = Instantiate(carTypesStatic[GetRandomCarIndex()],
+            new Vector3(-100, -100, -100),Quaternion.identity);
+        return go;
+    }
+    public static GameObject CreateBackwardCar(Vector3 position, Transform parent) {
+        // Backward cars use the same probability index, so backwardCarTypes needs at least as many
+        // entries as carTypes.
+        GameObject go = Instantiate(backwardCarTypesStatic[GetRandomCarIndex()],
+            position, backwardRotation, parent);
+        return go;
+    }
+    static int GetRandomCarIndex() {
+        int randomIndex = Random.Range(0, 100);
+        return carProbIndex[randomIndex];
+    }
+}
