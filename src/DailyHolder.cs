@@ -1,7 +1,6 @@
 using System; using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;
-using UnityEngine.Purchasing;
 
 /// <summary>
 /// Holds one active daily quest, kept in Storage, plus a day index that grows with each reward

@@ -42,6 +42,12 @@ public class LeagueManager : MonoBehaviour
     // Use this for initialization
     void Start()
     {
+        string savedName = Storage.GetLeagueName();
+        if (savedName != "")
+        {
+            isLeagueEnabled = true;
+            InitLeague(savedName);
+        }
     }
 
     /// <summary>
@@ -71,6 +77,9 @@ public class LeagueManager : MonoBehaviour
 
     public void AcceptLeague(string userName)
     {
+        isLeagueEnabled = true;
+        Storage.SetLeagueName(userName);
+        InitLeague(userName, true);
     }
 
     public void ReportGame(int score)

@@ -16,6 +16,7 @@ public class SphincterManager : MonoBehaviour
 
     public void CloseOpen()
     {
+        StartCoroutine(CloseOpenEnum());
     }
 
     /// <summary>
@@ -33,10 +34,12 @@ public class SphincterManager : MonoBehaviour
 
     public void Open(float delay = 0f)
     {
+        StartCoroutine(ScaleUp(delay));
     }
 
     public void Close(float delay = 0f)
     {
+        StartCoroutine(ScaleDown(delay));
     }
 
     /// <summary>

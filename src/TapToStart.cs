@@ -18,7 +18,8 @@ public class TapToStart : MonoBehaviourEvent {
         RegisterEvents(new KGBase[]
         {
             new KGEvent(Events.EnableControls, OnEnableControls),
-            new KGEvent<RebornStruct>(Events.PlayerCarCreate, OnPlayerCarCreate)
+            new KGEvent<RebornStruct>(Events.PlayerCarCreate, OnPlayerCarCreate),
+            new KGEvent(Events.PlayerDeath, OnPlayerDeath)
         });
         parentTransform = transform.parent;
         hasDiffPos = false;

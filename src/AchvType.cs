@@ -1,0 +1,9 @@
+/// <summary>
+/// What the achievement counts of AchvManager count.
+/// </summary>
+public enum AchvType {
+    BuyCar,
+    DistanceSumReward,
+    MedalsCount,
+    Missions,
+}
