@@ -135,8 +135,9 @@ public class LeagueListUI : MonoBehaviour
         int count = listCount;
         for (int i = 0; i< rewardList.Count; i++ )
         {
-            // Tier indices are ascending, so the first tier above the count ends the tally.
-            if (listCount >= rewardList[i].index)
+            // Tier indices are ascending, and a separator shows only before a listed entry, so the
+            // first tier at or past the count ends the tally; the header tier always counts.
+            if (i == 0 || listCount > rewardList[i].index)
                 count++;
             else
                 break;
