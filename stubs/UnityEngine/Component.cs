@@ -60,10 +60,6 @@ namespace UnityEngine {
         public Coroutine StartCoroutine(IEnumerator routine) {
             return Host.StartCoroutine(this, routine);
         }
-
-        public void StopAllCoroutines() {
-            Host.StopCoroutines(this);
-        }
     }
 
     /// <summary>

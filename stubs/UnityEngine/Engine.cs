@@ -10,10 +10,6 @@ namespace UnityEngine {
             Console.WriteLine(message);
         }
 
-        public static void LogWarning(object message) {
-            Console.WriteLine("Warning: " + message);
-        }
-
         public static void LogError(object message) {
             Console.WriteLine("Error: " + message);
         }
@@ -77,14 +73,6 @@ namespace UnityEngine {
             values[key] = value;
         }
 
-        public static float GetFloat(string key, float defaultValue = 0) {
-            return values.TryGetValue(key, out object v) ? (float)v : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value) {
-            values[key] = value;
-        }
-
         public static string GetString(string key, string defaultValue = "") {
             return values.TryGetValue(key, out object v) ? (string)v : defaultValue;
         }
@@ -93,15 +81,8 @@ namespace UnityEngine {
             values[key] = value;
         }
 
-        public static bool HasKey(string key) {
-            return values.ContainsKey(key);
-        }
-
         public static void DeleteAll() {
             values.Clear();
-        }
-
-        public static void Save() {
         }
     }
 
@@ -130,13 +111,10 @@ namespace UnityEngine {
     }
 
     /// <summary>
-    /// No animation runs here; the last trigger set is kept.
+    /// No animation runs here.
     /// </summary>
     public class Animator : Behaviour {
-        public string lastTrigger;
-
         public void SetTrigger(string name) {
-            lastTrigger = name;
         }
     }
 
