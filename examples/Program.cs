@@ -72,8 +72,8 @@ static class Program {
         RoadCreator roadCreator = road.AddComponent<RoadCreator>();
         roadCreator.spawnDistance = 100;
         roadCreator.baseBlockPos = new GameObject("Road blocks").transform;
-        road.AddComponent<MissionManager>();
         road.AddComponent<TownManager>();
+        road.AddComponent<MissionManager>();
         road.SetActive(true);
 
         // Traffic: the player's lane.

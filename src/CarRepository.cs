@@ -34,19 +34,18 @@ public class CarRepository : MonoBehaviour {
         }
     }
     /// <summary>
-    /// Fills 100 slots, giving each car type about as many slots as its percentage. The first type
-    /// gets one extra slot because the comparison is strictly greater. For example, probabilities
-    /// {50,50} give slots 0..50 to type 0 and 51..99 to type 1.
+    /// Fills 100 slots, giving each car type as many slots as its percentage; a type of 0 gets
+    /// none. For example, probabilities {50,50} give slots 0..49 to type 0 and 50..99 to type 1.
     /// </summary>
     void InitProbabilityIndex() {
         int tIndex = 0;
         int offset = 0;
         for (int i = 0; i < carProbIndex.Length; i++) {
-            carProbIndex[i] = tIndex;
-            if (i > offset + carProbabilities[tIndex]) {
+            while (tIndex < carProbabilities.Length - 1 && i >= offset + carProbabilities[tIndex]) {
                 offset += carProbabilities[tIndex];
                 tIndex++;
             }
+            carProbIndex[i] = tIndex;
         }
     }
     public static GameObject CreateCar() {

@@ -27,6 +27,7 @@ public class TokenManager : MonoBehaviourEvent {
 
 	private void OnRestart(){
 		tokenList.Clear();
+		lastTokenRemoval = 0;
 	}
 
 	private void OnReborn(){

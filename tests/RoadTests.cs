@@ -32,14 +32,14 @@ public class RoadTests : SceneTest {
             Town town = road.AddComponent<Town>();
             town.baseBlockPrefabs = new[] { Section("Base") };
             town.roadPrefabs = new[] { Section("A"), Section("B") };
-            town.missions = places.Select((p, i) => new Mission { prefab = m, placeIndex = p, reward = 10 * (i + 1), Disc = "M" + i }).ToArray();
+            town.missions = places.Select((p, i) => new Mission { prefab = m, placeIndex = p, reward = 10 * (i + 1) + 100 * t, Disc = "M" + (10 * t + i) }).ToArray();
             town.openNextTown = openNext;
         }
         RoadCreator rc = road.AddComponent<RoadCreator>();
         rc.spawnDistance = 25;
         rc.baseBlockPos = new GameObject("Blocks").transform;
-        road.AddComponent<MissionManager>();
         road.AddComponent<TownManager>();
+        road.AddComponent<MissionManager>();
         road.SetActive(true);
         Host.Step();
         return rc;
@@ -90,17 +90,26 @@ public class RoadTests : SceneTest {
         Assert.Equal(1, b.childCount);
     }
 
+    // Starts in the saved town 1, then restarts into town 0: each shows and pays its own mission.
     [Fact]
-    public void MissionBelowCurrentIsDisabled() {
-        Storage.SetCurMissionInTown(0, 1);
-        Transform b = Road(1, 9, 0, 1).baseBlockPos;
+    public void MissionBelowCurrentIsDisabledInTheSavedTown() {
+        Storage.SetCurTownInd(1);
+        Storage.SetCurMissionInTown(1, 1);
+        Transform b = Road(2, 9, 0, 1).baseBlockPos;
         Heard<int> h = Ear<int>(Events.MissionTrigger);
         Move(0, 2);
-        Assert.Equal("M1", Board(b, 1).text);
+        Assert.Equal("M11", Board(b, 1).text);
         Enter(b.GetChild(1));
         Enter(b.GetChild(2), "Car");
         Enter(b.GetChild(2));
         Assert.Equal(new[] { 1 }, h.got);
+        Assert.Equal(120, TrafficAssets.COIN_CURRENCY.GetBalance());
+        Storage.SetCurTownInd(0);
+        EventManager.TriggerEvent(Events.SoftRestart);
+        Move(0, 2);
+        Assert.Equal("M0", Board(b, 1).text);
+        Enter(b.GetChild(1));
+        Assert.Equal(130, TrafficAssets.COIN_CURRENCY.GetBalance());
     }
 
     [Theory]

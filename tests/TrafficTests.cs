@@ -112,14 +112,16 @@ public class TrafficTests : SceneTest {
         Assert.Equal(16, Live().Count);
     }
 
-    // Job 2: {50,50} gives type 0 the slots 0..51 (the comparison is i > offset + p).
-    [Fact]
-    public void CarTypesAreDrawnFromProbabilitySlots() {
-        Traffic(50, 50).SetActive(true);
+    // Job 2: {50,50} gives type 0 the slots 0..49; a weight of 0 gets none.
+    [Theory]
+    [InlineData(50)]
+    [InlineData(0)]
+    public void CarTypesAreDrawnFromProbabilitySlots(int weight) {
+        Traffic(weight, 100 - weight).SetActive(true);
         Transform parent = new GameObject("Backward").transform;
         for (int s = 0; s < 400; s++) {
             Random.InitState(s);
-            bool first = Random.Range(0, 100) <= 51;
+            bool first = Random.Range(0, 100) < weight;
             Random.InitState(s);
             Assert.Equal(first ? "A(Clone)" : "B(Clone)", CarRepository.CreateCar().name);
             Random.InitState(s);
@@ -187,7 +189,8 @@ public class TrafficTests : SceneTest {
         Assert.False(rock == null);
     }
 
-    // Job 7: the token at 75 is pruned (85 < 86), so the police car comes at 100; restart clears all.
+    // Job 7: the token at 75 is pruned (85 < 86), so the police car comes at 100; restart clears all,
+    // and pruning starts afresh: the token at 94 is pruned (104 < 105), so the next comes at 120.
     [Fact]
     public void PoliceCarComesAtTheNearestLiveToken() {
         GameObject police = Host.Prefab("Police");
@@ -208,5 +211,11 @@ public class TrafficTests : SceneTest {
         Assert.True(car == null);
         EventManager.TriggerEvent(Events.SoftReborn);
         Assert.Single(Made.all);
+        Add<Token>("T4").transform.position = new Vector3(94, 0, 5);
+        Add<Token>("T5").transform.position = new Vector3(120, 0, 5);
+        Host.Step();
+        EventManager.TriggerEvent<float>(Events.PlayerMove, 105f);
+        EventManager.TriggerEvent(Events.SoftReborn);
+        Assert.Equal(new Vector3(120, 0, 5), Made.all[1].transform.position);
     }
 }
