@@ -144,8 +144,7 @@ public class SaneHorizontalSnap : MonoBehaviour, IBeginDragHandler, IEndDragHand
 
         if (!isCarScroller)
         {
-            // Called without a null check, so the town scroller needs a subscriber.
-            isScrollingStatusChanged(false);
+            if (isScrollingStatusChanged != null) isScrollingStatusChanged(false);
         }
     }
 
@@ -199,7 +198,7 @@ public class SaneHorizontalSnap : MonoBehaviour, IBeginDragHandler, IEndDragHand
     {
         if (!isCarScroller)
         {
-            isScrollingStatusChanged(true);
+            if (isScrollingStatusChanged != null) isScrollingStatusChanged(true);
         }
     }
 

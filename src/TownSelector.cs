@@ -26,7 +26,7 @@ public class TownSelector : MonoBehaviour {
     /// <summary>
     /// Indexed by town index; a value of 100 marks a town that shows neither play nor buy.
     /// </summary>
-    private int[] maxMissionInTown = {7,9,8,0, 0, 0};
+    private int[] maxMissionInTown = {7,9,8,0, 0, 0, 0, 0};
 
     private string[] secretCarIds = new string[] { "taxi_pizza_id", "prison_bus_id", "monster_truck_id", "lamber_track_id" };
     private string[] secretCarIdsOther = new string[] { "secretcar7_id", "CNN_id2", "Hover_id" };

@@ -23,7 +23,7 @@ public class TownTests : SceneTest {
             new GameObject("Pane").transform.SetParent(content);
         }
         go.AddComponent<ScrollRect>().content = content;
-        go.AddComponent<SaneHorizontalSnap>().isScrollingStatusChanged = b => { };
+        go.AddComponent<SaneHorizontalSnap>();
         s = go.AddComponent<TownSelector>();
         s.discrText = Child<Text>(go, "D");
         s.missionTextCount = Child<Text>(go, "C");
@@ -70,6 +70,25 @@ public class TownTests : SceneTest {
         s.OnBuyButtonClick();
         Assert.Equal(coins >= price ? 0 : coins, TrafficAssets.COIN_CURRENCY.GetBalance());
         Assert.Equal(coins >= price ? 1 : 0, TrafficAssets.GetTowns()[town].GetBalance());
+    }
+
+    // A new player drags over every pane: each shows its own town, unowned secret-car towns too.
+    [Fact]
+    public void DraggingShowsEachPanesTown() {
+        Menu(0, 0);
+        SaneHorizontalSnap snap = s.GetComponent<SaneHorizontalSnap>();
+        string[] shown = { "Summer Town 0 / 7", "Snow Valley 4000", "Winter Town 2000", "Beach Front 6000", "Sky Islands 8000 0 / 4", "Idle Game 8000 0 / 3" };
+        for (int pane = 0; pane < 6; pane++) {
+            snap.OnBeginDrag(null);
+            s.GetComponent<ScrollRect>().horizontalNormalizedPosition = (50 + 100 * pane) / 600f;
+            snap.OnEndDrag(null);
+            Host.Step(25);
+            Assert.Equal(pane, Storage.GetCurPaneInd());
+            Assert.Equal(pane == 0, s.playButton.activeSelf);
+            string price = s.buyButton.activeSelf ? " " + s.buyButton.GetComponentInChildren<Text>().text : "";
+            string count = s.missionTextCount.enabled ? " " + s.missionTextCount.text : "";
+            Assert.Equal(shown[pane], s.discrText.text + price + count);
+        }
     }
 
     [Theory]
