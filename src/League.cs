@@ -12,8 +12,8 @@ using Firebase.Database;
 /// </summary>
 public class League
 {
-    const string GlobalNode = "global";
-    const string ScoreKey = "score";
+    const string globalNode = "global";
+    const string scoreKey = "score";
 
     public Action<LeagueStatus> onStatusChange;
     public Action<int, int, List<ScoreName>> onListUpdate;
@@ -44,7 +44,7 @@ public class League
 
     public void SignIn()
     {
-        onStatusChange?.Invoke(LeagueStatus.Loading);
+        if (onStatusChange != null) onStatusChange(LeagueStatus.Loading);
         FirebaseAuth.DefaultInstance.SignInAnonymouslyAsync()
             .ContinueWith(OnSignIn, TaskContinuationOptions.ExecuteSynchronously);
     }
@@ -54,12 +54,12 @@ public class League
         if (task.IsFaulted || task.IsCanceled)
         {
             Debug.LogError("League:: sign-in failed: " + task.Exception);
-            onStatusChange?.Invoke(LeagueStatus.Error);
+            if (onStatusChange != null) onStatusChange(LeagueStatus.Error);
             return;
         }
 
         user = task.Result;
-        globalList = new LeagueList(user.UserId, ScoreKey);
+        globalList = new LeagueList(user.UserId, scoreKey);
 
         // The zero score carries the name, so the server files the new player into a league.
         if (firstTime)
@@ -70,7 +70,7 @@ public class League
 
         var database = FirebaseDatabase.DefaultInstance;
         userRef = database.GetReference("users").Child(user.UserId);
-        globalRef = database.GetReference(GlobalNode);
+        globalRef = database.GetReference(globalNode);
         rewardRef = database.GetReference("reward").Child(user.UserId);
         userRef.ValueChanged += OnUserData;
         globalRef.ValueChanged += OnGlobalData;
@@ -120,7 +120,7 @@ public class League
             return;
 
         var data = (Dictionary<string, object>)args.Snapshot.Value;
-        onLeagueTimestampChange?.Invoke((long)data["timestamp"]);
+        if (onLeagueTimestampChange != null) onLeagueTimestampChange((long)data["timestamp"]);
 
         // A new league (a new day) gets a new list, so up/down is not compared across leagues.
         var newLeagueId = (string)data["leagueId"];
@@ -129,7 +129,7 @@ public class League
             if (leagueRef != null)
                 leagueRef.ValueChanged -= OnLeagueData;
             leagueId = newLeagueId;
-            leagueList = new LeagueList(user.UserId, ScoreKey);
+            leagueList = new LeagueList(user.UserId, scoreKey);
             leagueRef = FirebaseDatabase.DefaultInstance.GetReference("leagues").Child(leagueId);
             leagueRef.ValueChanged += OnLeagueData;
         }
@@ -138,13 +138,13 @@ public class League
     void OnLeagueData(object sender, ValueChangedEventArgs args)
     {
         if (UpdateList(leagueList, args, onListUpdate))
-            onStatusChange?.Invoke(LeagueStatus.Ready);
+            if (onStatusChange != null) onStatusChange(LeagueStatus.Ready);
     }
 
     void OnGlobalData(object sender, ValueChangedEventArgs args)
     {
         if (UpdateList(globalList, args, onGlobalListUpdate))
-            onGlobalPlaceUpdate?.Invoke(globalList.GetPlayerIndex() + 1);
+            if (onGlobalPlaceUpdate != null) onGlobalPlaceUpdate(globalList.GetPlayerIndex() + 1);
     }
 
     bool UpdateList(LeagueList list, ValueChangedEventArgs args, Action<int, int, List<ScoreName>> listener)
@@ -153,7 +153,7 @@ public class League
             return false;
 
         list.UpdateList((Dictionary<string, object>)args.Snapshot.Value);
-        listener?.Invoke(list.GetPlayerIndex(), list.GetChangeIndexStatus(), list.GetList());
+        if (listener != null) listener(list.GetPlayerIndex(), list.GetChangeIndexStatus(), list.GetList());
         return true;
     }
 
@@ -169,7 +169,7 @@ public class League
             return false;
 
         Debug.LogError("League:: " + args.DatabaseError.Message);
-        onStatusChange?.Invoke(LeagueStatus.Error);
+        if (onStatusChange != null) onStatusChange(LeagueStatus.Error);
         return true;
     }
 }

@@ -5,11 +5,11 @@ using System;
 /// </summary>
 public class TimeConverter
 {
-    const long DayMs = 24L * 60 * 60 * 1000;
+    const long dayMs = 24L * 60 * 60 * 1000;
     /// <summary>
     /// 2018-01-01 00:00 UTC in ms since the epoch: a challenge starting that day is number 1.
     /// </summary>
-    const long FirstChallengeDayMs = 1514764800000L;
+    const long firstChallengeDayMs = 1514764800000L;
 
     long stamp;
 
@@ -18,7 +18,7 @@ public class TimeConverter
     /// </summary>
     public bool stampOverdue
     {
-        get { return stamp != 0 && NowMs() - stamp > DayMs; }
+        get { return stamp != 0 && NowMs() - stamp > dayMs; }
     }
 
     public void setTimeStamp(long ms)
@@ -28,7 +28,7 @@ public class TimeConverter
 
     public string ChallengeNumber()
     {
-        return ((stamp - FirstChallengeDayMs) / DayMs + 1).ToString();
+        return ((stamp - firstChallengeDayMs) / dayMs + 1).ToString();
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ public class TimeConverter
     /// </summary>
     public string TimeLeft()
     {
-        var left = TimeSpan.FromMilliseconds(Math.Max(stamp + DayMs - NowMs(), 0));
+        var left = TimeSpan.FromMilliseconds(Math.Max(stamp + dayMs - NowMs(), 0));
         return string.Format("{0}h {1}m", (int)left.TotalHours, left.Minutes);
     }
 
@@ -45,7 +45,7 @@ public class TimeConverter
     /// </summary>
     public static int DaysPassed(long stampMs)
     {
-        return (int)((NowMs() - stampMs) / DayMs);
+        return (int)((NowMs() - stampMs) / dayMs);
     }
 
     static long NowMs()

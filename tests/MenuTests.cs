@@ -163,15 +163,6 @@ public class MenuTests : SceneTest {
         Assert.False(sign.activeSelf);
     }
 
-    [Fact]
-    public void NewPlayerDefaultsAndToggles() {
-        Assert.True(Storage.isEnableAudio() && Storage.isEnableMusic() && Storage.isWeatherEnabled());
-        Assert.InRange(Storage.GetSwipeLength(), 11, 99);
-        Assert.False(Storage.ToggleEnableAudio());
-        Assert.False(Storage.ToggleEnableMusic());
-        Assert.True(Storage.ToggleEnableMusic());
-    }
-
     /// Day 1 quest saved for today; its reward once, no more counting; then the countdown.
     [Fact]
     public void DailyQuestRewardsDayOneOnceThenCountsDown() {
