@@ -102,16 +102,17 @@ public class CarSelector : MonoBehaviour {
 	/// query would show the car as owned.
 	/// </summary>
 	private void DisplayButtons(bool showAnyway = false){
-		// When the car is owned, progressDiscr and medal are left as they were.
 		if(hasCurCar() || showAnyway){
 			buyForCoinsButton.SetActive(false);
 			buyForMoney.SetActive(false);
 			buyForAd.SetActive(false);
 			buyForInstall.SetActive(false);
 			aсquireDiscr.SetActive(false);
+			progressDiscr.SetActive(false);
 			secretDiscr.SetActive(false);
 			secretTwoDiscrObj.SetActive(false);
 			secretChristmasDiscrObj.SetActive(false);
+			medal.SetActive(false);
 			playButton.SetActive(true);
 		}else {
 			playButton.SetActive(false);

@@ -33,6 +33,7 @@ public class DailyHolder {
             int count = Storage.GetLastDailyCount();
             bool isF = Storage.GetLastDailyFinished();
             curDaily.InitDaliy(isF, count);
+            isPendingReward = Storage.GetLastDailyPending();
             Debug.Log("Daily: loading daily data, type:" + type+ " index:" + dailyIndex + " isF:" + isF);
         } else {
             Debug.Log("Daily: data is too old");
@@ -65,10 +66,11 @@ public class DailyHolder {
         Storage.SetLastDailyIndex(dailyIndex);
         Storage.SetLastDailyDay(currentDay);
         Storage.SetLastDailyType(type);
-        // Only a finished flag is saved mid-day, never a progress count. After a reload the count
-        // comes from the value last stored here.
+        // The new quest starts from 0; IncCount saves its count and flags as they change, so a
+        // reload the same day restores them.
         Storage.SetLastDailyCount(0);
         Storage.SetLastDailyFinished(false);
+        Storage.SetLastDailyPending(false);
         Debug.Log("Daily: Set new daily("+rand+"): " + curDaily.GetDailyType());
     }
 
@@ -78,9 +80,11 @@ public class DailyHolder {
             return;
         }
         if ( dailyType == curDaily.GetDailyType() ) {
+            Storage.SetLastDailyCount(Storage.GetLastDailyCount() + amount);
             if (curDaily.IncCount(amount)) {
                 isPendingReward = true;
                 Storage.SetLastDailyFinished(true);
+                Storage.SetLastDailyPending(true);
             }
         }
     }
@@ -97,6 +101,7 @@ public class DailyHolder {
         isPendingReward = false;
         dailyIndex++;
         Storage.SetLastDailyIndex(dailyIndex);
+        Storage.SetLastDailyPending(false);
     }
     int CurrentDay() {
         return System.DateTime.Now.Day;

@@ -15,6 +15,7 @@ public class MissionManager : MonoBehaviourEvent {
 	public int curMissionReward;
 
 	private TownManager townManager;
+	private bool isCompleting;
 
 	private void Awake(){
 		// SoftRestart reloads the town and mission index from Storage, since the town may have
@@ -41,9 +42,10 @@ public class MissionManager : MonoBehaviourEvent {
 	}
 
 	private void OnMissionComplete(int missionIndex){
-		// Triggers for any mission other than the current one are ignored, so missions complete
-		// strictly in order.
-		if (missionIndex == curMission) {
+		// Triggers for any mission other than the current one, or for it again while it completes,
+		// are ignored, so missions complete strictly in order and once.
+		if (missionIndex == curMission && !isCompleting) {
+			isCompleting = true;
 			StartCoroutine(CompleteCurMission()); 
 		}
 	}
@@ -59,6 +61,7 @@ public class MissionManager : MonoBehaviourEvent {
 		AchvManager.Instance.IncAchv(AchvType.Missions, 1);
 		yield return null;
 		curMission ++;
+		isCompleting = false;
 		Storage.SetCurMissionInTown(curTown, curMission);
 		yield return null;
 		SetNewMissionText();

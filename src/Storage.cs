@@ -79,6 +79,12 @@ public static class Storage {
     public static void SetLastDailyFinished(bool finished) {
         StorageProvider.SetBool("lastDailyFinished", finished);
     }
+    public static bool GetLastDailyPending() {
+        return StorageProvider.GetBool("lastDailyPending", false);
+    }
+    public static void SetLastDailyPending(bool pending) {
+        StorageProvider.SetBool("lastDailyPending", pending);
+    }
     public static string GetLeagueName() {
         return PlayerPrefs.GetString("leagueName", "");
     }

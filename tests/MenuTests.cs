@@ -30,6 +30,11 @@ public class MenuTests : SceneTest {
         return daily;
     }
 
+    DailyManager Restart() {
+        slider.gameObject.SetActive(false);
+        return Daily();
+    }
+
     static void SavedDaily(DailyEnum type, int index) {
         Storage.SetLastDailyDay(DateTime.Now.Day);
         Storage.SetLastDailyType(type);
@@ -209,6 +214,18 @@ public class MenuTests : SceneTest {
             Daily();
             Assert.NotEqual(type, Storage.GetLastDailyType());
         }
+    }
+
+    /// A restart the same day keeps an integral quest's count, and an unclaimed reward until it is given.
+    [Fact]
+    public void SameDayRestartKeepsCountAndUnclaimedReward() {
+        SavedDaily(DailyEnum.ChangeLaneSum, 0);
+        Daily().IncDaily(DailyEnum.ChangeLaneSum, 14);
+        Restart().IncDaily(DailyEnum.ChangeLaneSum);
+        DailyManager daily = Restart();
+        Assert.Equal(DailyReward.Reward50, daily.TryUnlockDaily());
+        daily.SetRewardGiven();
+        Assert.Equal(DailyReward.NoReward, Restart().TryUnlockDaily());
     }
 
     /// A per-game quest restarts its count on StartGame; an integral one keeps counting.

@@ -135,6 +135,7 @@ public class RoadTests : SceneTest {
         Move(0, 2);
         Enter(b.GetChild(2));
         Assert.Equal(0, TrafficAssets.COIN_CURRENCY.GetBalance());
+        EventManager.TriggerEvent<int>(Events.MissionTrigger, 0);
         Enter(b.GetChild(1));
         Assert.Equal(10, TrafficAssets.COIN_CURRENCY.GetBalance());
         Assert.Equal(1, AchvManager.Instance.GetCount(AchvType.Missions));

@@ -102,7 +102,7 @@ public class ShopTests : SceneTest {
         Assert.Equal(1, Storage.GetCurCarInd());
     }
 
-    [Fact] // No car for too few coins, an owned car, an unpaid market buy or no ready ad; ad and install give it
+    [Fact] // No car for too few coins, an owned car, an unpaid market buy or no ready ad; ad and install give it; an owned car hides a medal car's progress
     public void GarageGrantsOnlyWhatIsPaid() {
         Give(999);
         CarSelector s = Garage();
@@ -131,6 +131,10 @@ public class ShopTests : SceneTest {
         s.BuyForInstallButton();
         Assert.Equal(1, Bal("ambulance_id"));
         Assert.True(s.playButton.activeSelf);
+        snap.ScrollToPane(12);
+        Assert.True(s.medal.activeSelf && s.progressDiscr.activeSelf);
+        snap.ScrollToPane(0);
+        Assert.False(s.medal.activeSelf || s.progressDiscr.activeSelf);
         Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=com.example.braketodie", Log);
     }
 
