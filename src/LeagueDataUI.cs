@@ -50,8 +50,7 @@ public class LeagueDataUI : MonoBehaviour {
     }
 
     void HideListItems() {
-        // Starts at 1, so row 0 is never hidden and keeps its last data when the ranking is empty.
-        for (int i = 1; i < miniLeagueList.Length; i++) {
+        for (int i = 0; i < miniLeagueList.Length; i++) {
             miniLeagueList[i].SetVisible(false);
         }
     }

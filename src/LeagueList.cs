@@ -34,9 +34,9 @@ public class LeagueList
     System.Comparison<ScoreName> scoreSorter = (x, y) => y.score.CompareTo(x.score);
 
     /// <summary>
-    /// Starts at 1, so the first update compares against index 1.
+    /// Starts with no place, so the first update shows no change.
     /// </summary>
-    int curPlayerIndex = 1;
+    int curPlayerIndex = int.MinValue;
     int lastPlayerIndex = -1;
 
     int changeIndexStatus;
@@ -86,7 +86,7 @@ public class LeagueList
         curPlayerIndex = scoreBoard.FindIndex(m => m.userId == userId);
         // A lower index is a better place: moving from 4 to 2 gives 1 (up), from 2 to 4 gives -1,
         // and 0 means no change.
-        changeIndexStatus = lastPlayerIndex.CompareTo(curPlayerIndex);
+        changeIndexStatus = lastPlayerIndex == int.MinValue ? 0 : lastPlayerIndex.CompareTo(curPlayerIndex);
     }
 
     public int GetPlayerIndex()

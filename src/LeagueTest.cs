@@ -125,7 +125,7 @@ public class LeagueTest : MonoBehaviour
             return;
         }
 
-        var rankingDataNew = (Dictionary<string, object>)args.Snapshot.Value;
+        var rankingDataNew = (Dictionary<string, object>)args.Snapshot.Value ?? new Dictionary<string, object>();
 
         Dictionary<string, ScoreName> scoreBoard = new Dictionary<string, ScoreName>();
         string userName;
@@ -269,9 +269,11 @@ public class LeagueTest : MonoBehaviour
 
     public void Relogin()
     {
-        // Clears the league id and the user before signing in again, so Play and the register
-        // methods stop until the new sign-in completes.
+        // Detaches the league listener and clears the league id and the user before signing in
+        // again, so Play and the register methods stop until the new sign-in completes.
         FirebaseAuth.DefaultInstance.SignOut();
+        if (leagueRef != null)
+            leagueRef.ValueChanged -= OnLeagueUpdate;
         leagueId = null;
         user = null;
         auth.SignInAnonymouslyAsync().ContinueWith(SignInCallBack);

@@ -113,7 +113,7 @@ public class LeagueTests : SceneTest {
         Put("leagues/L1", Rank("a", 60, "b", 50, "c", 40, U, 30, "d", 20));
         Assert.Equal("results", Panel());
         Assert.Equal("2b 3c 4" + U + "", Show(data.miniLeagueList));
-        Assert.True(data.downIndicator.activeSelf);
+        Assert.True(data.noChangeIndicator.activeSelf);
         Assert.Equal("$2000 1a 2b 3c $500 4" + U + " 5d", Show(full.listRoot));
         Assert.Equal(70, full.listRoot.sizeDelta.y);
         Put("leagues/L1/" + U + "/score", 55);
