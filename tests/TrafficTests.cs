@@ -72,7 +72,7 @@ public class TrafficTests : SceneTest {
         }
     }
 
-    // Job 1: 8 cars behind the zone (82..112), 8 ahead, then cycled rear to front as the player moves.
+    // 8 cars behind the zone (82..112), 8 ahead, then cycled rear to front as the player moves.
     [Fact]
     public void LaneIsPlacedAroundThePlayerAndKeptAroundIt() {
         CarLaneCreator lane = Lane(100);
@@ -112,7 +112,7 @@ public class TrafficTests : SceneTest {
         Assert.Equal(16, Live().Count);
     }
 
-    // Job 2: {50,50} gives type 0 the slots 0..49; a weight of 0 gets none.
+    // {50,50} gives type 0 the slots 0..49; a weight of 0 gets none.
     [Theory]
     [InlineData(50)]
     [InlineData(0)]
@@ -140,7 +140,7 @@ public class TrafficTests : SceneTest {
         Assert.Equal("Error: " + error, Log.Trim());
     }
 
-    // Job 3: oncoming cars in the lanes, driving at the player; none after death; cleared on a new car.
+    // Oncoming cars in the lanes, driving at the player; none after death; cleared on a new car.
     [Theory]
     [InlineData(false, new[] { -4f, 0, 4 })]
     [InlineData(true, new[] { 4f, 8 })]
@@ -175,7 +175,6 @@ public class TrafficTests : SceneTest {
         Assert.Equal(325f, go.transform.position.x);
     }
 
-    // Job 4
     [Fact]
     public void RemoverDestroysOnlyCars() {
         CarRemover remover = Add<CarRemover>("Remover");
@@ -189,7 +188,7 @@ public class TrafficTests : SceneTest {
         Assert.False(rock == null);
     }
 
-    // Job 7: the token at 75 is pruned (85 < 86), so the police car comes at 100; restart clears all,
+    // The token at 75 is pruned (85 < 86), so the police car comes at 100; restart clears all,
     // and pruning starts afresh: the token at 94 is pruned (104 < 105), so the next comes at 120.
     [Fact]
     public void PoliceCarComesAtTheNearestLiveToken() {
