@@ -1,5 +1,5 @@
 using Ads;
-using MySoomla.Store;
+using Soomla.Store;
 
 public class AdProvider {
     public static readonly AdProvider Instance = new AdProvider();

@@ -1,5 +1,5 @@
 using UnityEngine;
-using MySoomla.Store;
+using Soomla.Store;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Analytics;

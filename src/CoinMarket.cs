@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using MySoomla.Store;
+using Soomla.Store;
 using System.Collections.Generic;
 using UnityEngine.Analytics;
 

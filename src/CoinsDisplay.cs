@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using MySoomla.Store;
+using Soomla.Store;
 
 public class CoinsDisplay : MonoBehaviour {
 	public Text textDisplay;

@@ -40,7 +40,7 @@ public class LeagueRewardUI : MonoBehaviour
     {        
         // The reward is granted here before the popup is shown, whether or not the popup is ever
         // seen.
-        MySoomla.Store.StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, coins);
+        Soomla.Store.StoreInventory.GiveItem(TrafficAssets.COIN_CURRENCY.ItemId, coins);
         if (medals > 0)
         {
             AchvManager.Instance.IncAchv(AchvType.MedalsCount, medals);

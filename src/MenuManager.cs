@@ -1,4 +1,4 @@
-using MySoomla.Store;
+using Soomla.Store;
 /// <summary>
 /// The program's start: hands the catalogue to the store, then tracks whether a game is running.
 /// </summary>

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using MySoomla.Store;
+using Soomla.Store;
 
 public class MissionManager : MonoBehaviourEvent {
 	private Mission[] missionArr;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using MySoomla.Store;
+using Soomla.Store;
 using UnityEngine.Analytics;
 
 public class OtherButtonsManager : MonoBehaviour

@@ -1,4 +1,4 @@
-using MySoomla.Store;
+using Soomla.Store;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Analytics;

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MySoomla.Store;
+using Soomla.Store;
 
 public class TokenManager : MonoBehaviourEvent {
 

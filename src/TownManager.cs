@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using MySoomla.Store;
+using Soomla.Store;
 
 public class TownManager : MonoBehaviourEvent {
 	private int curTown;

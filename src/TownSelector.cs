@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MySoomla.Store;
+using Soomla.Store;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using UnityEngine.Analytics;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using MySoomla.Store;
+using Soomla.Store;
 
 /// <summary>
 /// The game's store catalogue: coins, coin packs, no-ads, one good per town and one per car.

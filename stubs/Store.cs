@@ -1,4 +1,4 @@
-// Stand-in for the store library (MySoomla.Store): a catalogue of virtual items handed over by
+// Stand-in for the store library (Soomla.Store): a catalogue of virtual items handed over by
 // SoomlaStore.Initialize, balances kept in PlayerPrefs, purchases with a virtual item (coins), and
 // market purchases that the platform's billing answers unpaid. Billing at the end stands in for the
 // platform's billing service: only a test's own call completes a market purchase.
@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace MySoomla.Store {
+namespace Soomla.Store {
     public abstract class VirtualItem {
         public string ItemId;
         public int Name;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Threading;
 using Firebase.Auth;
 using Firebase.Database;
-using MySoomla.Store;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

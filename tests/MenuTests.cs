@@ -1,5 +1,5 @@
 using System;
-using MySoomla.Store;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
-using MySoomla.Store;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,4 +1,4 @@
-using MySoomla.Store;
+using Soomla.Store;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

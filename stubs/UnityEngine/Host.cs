@@ -96,7 +96,7 @@ namespace UnityEngine {
             Random.InitState(0);
             Screen.currentResolution = new Resolution { width = 1080, height = 1920, refreshRate = 60 };
             QualitySettings.SetQualityLevel(0);
-            MySoomla.Store.SoomlaStore.Reset();
+            Soomla.Store.SoomlaStore.Reset();
             Ads.RewardedAds.Reset();
             Firebase.Auth.FirebaseAuth.Reset();
             Firebase.Database.FirebaseDatabase.Reset();
