@@ -68,7 +68,7 @@ public class CarSelector : MonoBehaviour {
 	}
 
 	private void CreateCarPane(GameObject displayModel, Vector3 position){
-		GameObject carPainelObj = (GameObject)Instantiate(panelObj);
+		GameObject carPainelObj = Instantiate(panelObj);
 		RectTransform rectTransform = carPainelObj.GetComponent<RectTransform>();
 
 		rectTransform.SetParent(carHolder.GetComponent<RectTransform>());
@@ -76,7 +76,7 @@ public class CarSelector : MonoBehaviour {
 		rectTransform.localScale = new Vector3(1f, 1f, 1f);
 		rectTransform.localRotation = Quaternion.identity;
 
-		GameObject car = (GameObject)Instantiate(displayModel);
+		GameObject car = Instantiate(displayModel);
 		car.transform.SetParent(carPainelObj.transform);
 		car.transform.localPosition = position;
 		car.transform.localScale = new Vector3(30f, 30f, 30f);
@@ -198,7 +198,7 @@ public class CarSelector : MonoBehaviour {
 	}
 
 	private string GetPrice(string itemId){
-		PurchasableVirtualItem item = (PurchasableVirtualItem)StoreInfo.GetPurchasableItemWithProductId(itemId);
+		PurchasableVirtualItem item = StoreInfo.GetPurchasableItemWithProductId(itemId);
 		MarketItem marketItem = ((PurchaseWithMarket)item.PurchaseType).MarketItem;
 		string marketPriceAndCurrency = marketItem.MarketPriceAndCurrency;
 		
@@ -227,9 +227,9 @@ public class CarSelector : MonoBehaviour {
 
 	private void DisplayCarStats(){
 		// Each stat fills its bar in proportion to blockCount; stat 3 with blockCount 5 gives 0.6.
-		brakeImage.fillAmount = (float)(carInfo.breaksStats) / (float)blockCount;
-		accelImage.fillAmount = (float)(carInfo.accelerationStats) / (float)blockCount;
-		speedImage.fillAmount = (float)(carInfo.speedStats) / (float)blockCount;
+		brakeImage.fillAmount = (float)carInfo.breaksStats / blockCount;
+		accelImage.fillAmount = (float)carInfo.accelerationStats / blockCount;
+		speedImage.fillAmount = (float)carInfo.speedStats / blockCount;
 
 		// The stat value also indexes statColors, so statColors needs an entry for every stat
 		// value used.
@@ -286,7 +286,7 @@ public class CarSelector : MonoBehaviour {
 		string eventName = "CarSelect";
 		var carSelectParam = new Dictionary<string, object>
 		{
-			{ "CarName", ((CarNames)carInfo.Name).ToString() },
+			{ "CarName", carInfo.Name.ToString() },
 			{ "Index", carIndex}
 		};
 		Analytics.CustomEvent(eventName, carSelectParam);

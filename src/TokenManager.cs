@@ -42,7 +42,7 @@ public class TokenManager : MonoBehaviourEvent {
 		// With no recorded markers, no police car is created.
 		if(tokenList.Count > 0){
 			Vector3 closestToken = FindNearestToken();
-			GameObject swCar = (GameObject)Instantiate(policeCar, closestToken, Quaternion.identity);
+			GameObject swCar = Instantiate(policeCar, closestToken, Quaternion.identity);
 			swCar.AddComponent<WreckRemover>();
 		}
 	}
