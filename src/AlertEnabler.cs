@@ -18,8 +18,7 @@ public class AlertEnabler : MonoBehaviourEvent {
 	/// while it was hidden.
 	/// </summary>
 	protected override void onenable(){
-		bool alertStatus = Storage.GetNewTownAlert();
-		ChangeAlertStatus(alertStatus);
+		ChangeAlertStatus(Storage.GetNewTownAlert());
 	}
 
 	public void ChangeAlertStatus(bool alertStatus){

@@ -49,16 +49,14 @@ public class CarRepository : MonoBehaviour {
         }
     }
     public static GameObject CreateCar() {
-        GameObject go = Instantiate(carTypesStatic[GetRandomCarIndex()],
+        return Instantiate(carTypesStatic[GetRandomCarIndex()],
             new Vector3(-100, -100, -100),Quaternion.identity);
-        return go;
     }
     public static GameObject CreateBackwardCar(Vector3 position, Transform parent) {
         // Backward cars use the same probability index, so backwardCarTypes needs at least as many
         // entries as carTypes.
-        GameObject go = Instantiate(backwardCarTypesStatic[GetRandomCarIndex()],
+        return Instantiate(backwardCarTypesStatic[GetRandomCarIndex()],
             position, backwardRotation, parent);
-        return go;
     }
     static int GetRandomCarIndex() {
         int randomIndex = Random.Range(0, 100);

@@ -101,8 +101,7 @@ public class CarStall : MonoBehaviourEvent {
         float diffTime = Random.Range(minDiffTime, maxDiffTime);
         yield return new WaitForSeconds(diffTime);
         // Uses this object's position when the car is released, not when the pattern was chosen.
-        Vector3 carPositon = transform.position + position;
-        ReleaseCar(carPositon);
+        ReleaseCar(transform.position + position);
     }
     void ReleaseCar(Vector3 position) {
         GameObject car = CarRepository.CreateBackwardCar(position, parentTransform);

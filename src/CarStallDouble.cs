@@ -80,8 +80,7 @@ public class CarStallDouble : MonoBehaviourEvent {
     IEnumerator DiffTimeRelease(Vector3 position) {
         float diffTime = UnityEngine.Random.Range(minDiffTime, maxDiffTime);
         yield return new WaitForSeconds(diffTime);
-        Vector3 carPositon = transform.position + position;
-        ReleaseCar(carPositon);
+        ReleaseCar(transform.position + position);
     }
     void ReleaseCar(Vector3 position) {
         GameObject car = CarRepository.CreateBackwardCar(position, parentTransform);

@@ -41,8 +41,7 @@ public class DailyManager : MonoBehaviourEvent {
         return DailyReward.NoReward;
     }
     void FinishedCheck() {
-        bool finishedTotday = holder.IsFinishedTotay();
-        if (finishedTotday) {
+        if (holder.IsFinishedTotay()) {
             dailySlider.SetDiscription("Come back later");
         }
     }

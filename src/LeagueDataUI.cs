@@ -96,8 +96,7 @@ public class LeagueDataUI : MonoBehaviour {
     void Update () {
         // Throttles the countdown to about once per second instead of every frame.
         if (lastUpdate+1.0f < Time.time) {
-            var strTimeLeft = timeConverter.TimeLeft();
-            timeLeftText.text = strTimeLeft;
+            timeLeftText.text = timeConverter.TimeLeft();
             lastUpdate = Time.time;
 
             // Reports a zero score once per overdue timestamp; the flag stays set until

@@ -102,12 +102,9 @@ public class OtherButtonsManager : MonoBehaviour
     /// </summary>
     void InitButtons()
     {
-        bool isOn;
-        isOn = Storage.isEnableMusic();
-        SetSoundSettings(musicButton, false, isOn);
+        SetSoundSettings(musicButton, false, Storage.isEnableMusic());
 
-        isOn = Storage.isEnableAudio();
-        SetSoundSettings(audioButton, true, isOn);
+        SetSoundSettings(audioButton, true, Storage.isEnableAudio());
 
         swipeSlider.value = Storage.GetSwipeLength();
 
@@ -132,27 +129,21 @@ public class OtherButtonsManager : MonoBehaviour
     {
         Analytics.CustomEvent("menuButtonPress", new Dictionary<string, object> { { "button", "Goto Minik" } });
         SoundManager.Instance.PlayButtonSound();
-        string url = string.Empty;
-        url = "https://play.google.com/store/apps/details?id=com.examplestudio.minikrun&referrer=utm_source%3Dtraffic%26utm_medium%3Dapp";
-        Application.OpenURL(url);
+        Application.OpenURL("https://play.google.com/store/apps/details?id=com.examplestudio.minikrun&referrer=utm_source%3Dtraffic%26utm_medium%3Dapp");
     }   
     
     public void GoToTheDot()
     {
         Analytics.CustomEvent("menuButtonPress", new Dictionary<string, object> { { "button", "Goto The Dot" } });
         SoundManager.Instance.PlayButtonSound();
-        string url = string.Empty;
-        url = "https://play.google.com/store/apps/details?id=com.examplestudio.thedot&referrer=utm_source%3Dtraffic%26utm_medium%3Dapp";
-        Application.OpenURL(url);
+        Application.OpenURL("https://play.google.com/store/apps/details?id=com.examplestudio.thedot&referrer=utm_source%3Dtraffic%26utm_medium%3Dapp");
     }
 
     public void GoToBrakeToDie()
     {
         Analytics.CustomEvent("menuButtonPress", new Dictionary<string, object> { { "button", "Goto BrakeToDie" } });
         SoundManager.Instance.PlayButtonSound();
-        string url = string.Empty;
-        url = "https://play.google.com/store/apps/details?id=com.examplestudio.braketodie&referrer=utm_source%3Dtraffic%26utm_medium%3Dapp";
-        Application.OpenURL(url);
+        Application.OpenURL("https://play.google.com/store/apps/details?id=com.examplestudio.braketodie&referrer=utm_source%3Dtraffic%26utm_medium%3Dapp");
     }
 
     public void ShowMoreGames()

@@ -52,12 +52,11 @@ public class SphincterManager : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         float scale = startScale;
-        float scaleDiff = diff;
 
         while (scale <= maxScale)
         {
             sphincterTransform.localScale = new Vector3(scale, scale, 0);
-            scale += scaleDiff * Time.deltaTime;
+            scale += diff * Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
 
@@ -76,12 +75,11 @@ public class SphincterManager : MonoBehaviour
         yield return new WaitForSeconds(delay);
 
         float scale = startScale;
-        float scaleDiff = diff;
 
         while (scale >= minScale)
         {
             sphincterTransform.localScale = new Vector3(scale, scale, 0);
-            scale -= scaleDiff * Time.deltaTime;
+            scale -= diff * Time.deltaTime;
             yield return new WaitForEndOfFrame();
         }
 
