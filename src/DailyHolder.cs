@@ -31,10 +31,10 @@ public class DailyHolder {
         // same day.
         if (currentDay == CurrentDay()) {
             int count = Storage.GetLastDailyCount();
-            bool isF = Storage.GetLastDailyFinished();
-            curDaily.InitDaliy(isF, count);
+            bool isFinished = Storage.GetLastDailyFinished();
+            curDaily.InitDaliy(isFinished, count);
             isPendingReward = Storage.GetLastDailyPending();
-            Debug.Log("Daily: loading daily data, type:" + type+ " index:" + dailyIndex + " isF:" + isF);
+            Debug.Log("Daily: loading daily data, type:" + type+ " index:" + dailyIndex + " isF:" + isFinished);
         } else {
             Debug.Log("Daily: data is too old");
             SetNewDaily();

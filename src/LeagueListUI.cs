@@ -148,16 +148,16 @@ public class LeagueListUI : MonoBehaviour
 
     int ActiveChildren(Transform parent)
     {
-        int score = 0;
+        int count = 0;
         foreach (Transform t in parent)
         {
             if (t.gameObject.activeSelf)
             {
-                score++;
+                count++;
             }
         }
 
-        return score;
+        return count;
     }
 
     void SetVisibility(int inCount)
@@ -165,20 +165,20 @@ public class LeagueListUI : MonoBehaviour
         Debug.LogFormat("SetVisibility inC: {0}, lC: {1}", inCount, list.Count);
         int listCount = list.Count;
         // Starts at the second tier because the first separator, at index 0, is never hidden.
-        int rI = 1; 
-        int rwIndex = rewardList[rI].index;
+        int rewardNum = 1; 
+        int rewardIndex = rewardList[rewardNum].index;
         for (int i = 0; i < listCount; i++)
         {
             list[i].SetVisible(i < inCount);
 
-            if (i == rwIndex)
+            if (i == rewardIndex)
             {                
                 // A separator is shown only while the row right after it is shown.
-                rewardItems[rI].SetVisible(i < inCount);
-                rI++;
+                rewardItems[rewardNum].SetVisible(i < inCount);
+                rewardNum++;
 
-                if (rI < rewardList.Count)
-                    rwIndex = rewardList[rI].index;
+                if (rewardNum < rewardList.Count)
+                    rewardIndex = rewardList[rewardNum].index;
             }
         }
     }

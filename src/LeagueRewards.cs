@@ -64,9 +64,9 @@ public class LeagueRewards
 
     }
 
-    System.Tuple<string, long> GetMaxTimestamp(Dictionary<string, object> r, string newKey, System.Tuple<string, long> lastStamp)
+    System.Tuple<string, long> GetMaxTimestamp(Dictionary<string, object> reward, string newKey, System.Tuple<string, long> lastStamp)
     {
-        var newestStamp = (long)r["timestamp"];
+        var newestStamp = (long)reward["timestamp"];
         if (newestStamp > lastStamp.Item2)
         {
             return new System.Tuple<string, long>(newKey, newestStamp);

@@ -122,15 +122,15 @@ public class RoadCreator : MonoBehaviourEvent
     /// </summary>
     int NonRepeatingRandm(int len)
     {
-        int prev = Random.Range(0, len);
+        int rnd = Random.Range(0, len);
 
-        if (prev == lastRnd)
+        if (rnd == lastRnd)
         {
-            lastRnd = (prev + 1) % len;
+            lastRnd = (rnd + 1) % len;
         }
         else
         {
-            lastRnd = prev;
+            lastRnd = rnd;
         }
 
         return lastRnd;
@@ -145,19 +145,19 @@ public class RoadCreator : MonoBehaviourEvent
 
     void SpawnMissionPrefab()
     {
-        Mission m = missionPrefabs[nextMissionPrefabNum];
-        InstantiatePrefab(m.prefab);
-        MissionCompleteTrigger mctrigge = lastSpawnedPrefab.GetComponentInChildren<MissionCompleteTrigger>();
-        Bilboard b = lastSpawnedPrefab.GetComponentInChildren<Bilboard>();
-        mctrigge.missionIndex = nextMissionPrefabNum;
+        Mission mission = missionPrefabs[nextMissionPrefabNum];
+        InstantiatePrefab(mission.prefab);
+        MissionCompleteTrigger trigger = lastSpawnedPrefab.GetComponentInChildren<MissionCompleteTrigger>();
+        Bilboard billboard = lastSpawnedPrefab.GetComponentInChildren<Bilboard>();
+        trigger.missionIndex = nextMissionPrefabNum;
 
         // Missions below curMission are treated as done, so their trigger is switched off.
         if (nextMissionPrefabNum < missionManager.curMission)
         {
-            mctrigge.DisableSelf();
+            trigger.DisableSelf();
         }
 
-        b.OnNextMission(new MissionData(missionManager.curMissionText, missionManager.curMissionReward));
+        billboard.OnNextMission(new MissionData(missionManager.curMissionText, missionManager.curMissionReward));
 
         SetNextMissionIndex();
     }

@@ -31,21 +31,20 @@ public class SaneHorizontalSnap : MonoBehaviour, IBeginDragHandler, IEndDragHand
 		canvasWidth = GetComponent<RectTransform>().rect.width;
 
 		GetContainerData();
-        int ind = isCarScroller ? Storage.GetCurCarInd() : GetCurTownInd();
+        int ind = isCarScroller ? Storage.GetCurCarInd() : GetCurPaneInd();
 		// Jumps to the stored pane before animating, so the start scroll begins already in place.
 		scrollRect.horizontalNormalizedPosition = snapPositions[ind] / (scrollRectContentWidth - canvasWidth);
 		ScrollToPane(ind);
 
     }
 
-    int GetCurTownInd(){
-        int curTown = Storage.GetCurPaneInd();
-		curPane = curTown;
-		return curTown;
+    int GetCurPaneInd(){
+		curPane = Storage.GetCurPaneInd();
+		return curPane;
     }
 
     TownEnum GetCurTown(){
-        return (TownEnum)GetCurTownInd();
+        return (TownEnum)GetCurPaneInd();
     }
 
     /// <summary>
@@ -61,17 +60,17 @@ public class SaneHorizontalSnap : MonoBehaviour, IBeginDragHandler, IEndDragHand
         float containerWidth = container.rect.width;
         int leftPadding = hlg.padding.left;
 		int rightPadding = hlg.padding.right;
-		float paddings = hlg.spacing;
+		float spacing = hlg.spacing;
 
         // Example: width 1000, paddings 0, spacing 0 and 4 children gives childWidth 250.
-        float childWidth = (containerWidth - leftPadding - rightPadding - (childCount - 1) * paddings) / childCount;
+        float childWidth = (containerWidth - leftPadding - rightPadding - (childCount - 1) * spacing) / childCount;
         float pivotOffset = leftPadding + childWidth / 2;
         maxPane = childCount;
         snapPositions = new float[childCount];
 
 		for (int i = 0; i < childCount; i++)
 		{
-			snapPositions[i] = pivotOffset + i * (childWidth + paddings) - canvasWidth / 2;       
+			snapPositions[i] = pivotOffset + i * (childWidth + spacing) - canvasWidth / 2;       
 		}
 
     }

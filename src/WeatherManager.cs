@@ -105,12 +105,12 @@ public class WeatherManager : MonoBehaviourEvent {
         SwitchWeather(curWeatherInd);
     }
 
-    void SwitchWeather(int num)
+    void SwitchWeather(int weatherInd)
     {
         TurnOffAllWeather();
         // The rain/snow slot is refreshed each time since the current town may have changed.
         SetSnowOrRain();
-        TurnOnWeather(num);
-        curWeather = num;
+        TurnOnWeather(weatherInd);
+        curWeather = weatherInd;
     }
 }
